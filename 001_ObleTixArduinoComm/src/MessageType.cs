@@ -1,0 +1,53 @@
+namespace ObleTix.ArduinoComm
+{
+    /// <summary>
+    /// Message kinds for both sides of the link: the ARDUINO_ values come from the device and the
+    /// PC_ values are sent to it. Their names and order set their integer values, so reordering
+    /// changes any stored or transmitted numeric form.
+    /// </summary>
+    public enum MessageType
+    {
+        ARDUINO_ERROR,
+        ARDUINO_DEBUG,
+        ARDUINO_NOTIFY_ABORT,
+        ARDUINO_REQUEST_RETRY,
+        ARDUINO_NOTIFY_READY,
+        ARDUINO_CONFIRM_PRECON_CONFIGURED,
+        ARDUINO_CONFIRM_BIOIMPEDANCE_PARAMS_RECEIVED,
+        ARDUINO_NOTIFY_PRECON_SKIPPED,
+        ARDUINO_NOTIFY_PRECON_COMPLETE,
+        ARDUINO_NOTIFY_BIOIMPEDANCE_COMPLETE,
+        ARDUINO_CONFIRM_VERBOSITY,
+        ARDUINO_NOTIFY_PRESSURES_CALIBRATED,
+        ARDUINO_NOTIFY_ELECTRODE_PAIRS_RECEIVED,
+        ARDUINO_REQUEST_ELECTRODE_PAIR,
+        ARDUINO_CONFIRM_ELECTRODE_PAIR_RECEIVED,
+        ARDUINO_REQUEST_ELECTRODE_PAIR_RESEND,
+        ARDUINO_NOTIFY_LED_TEST_COMPLETE,
+        ARDUINO_REQUEST_BIOPARAMS,
+        ARDUINO_BOOL_RESPONSE,
+        ARDUINO_UNKNOWN,
+        ARDUINO_NOTIFY_SET_PROPORTION_COMPLETE,
+        ARDUINO_NOTIFY_MUX_HOLD_COMPLETE,
+        ARDUINO_NOTIFY_STOP,
+
+        PC_REQUEST_ABORT,
+        PC_REQUEST_RESET,
+        PC_SET_PRECONDITION,
+        PC_SET_ELECTRODES,
+        PC_ELECTRODE_PAIR,
+        PC_SET_ELECTRODES_COMPLETE,
+        PC_SET_RESERVOIR,
+        PC_SET_PROPORTION_HPA,
+        PC_RUN_PRECONDITIONING,
+        PC_RUN_BIOIMPEDANCE,
+        PC_RUN_PARAMS,
+        PC_RUN_FULL,
+        PC_RUN_READY,
+        PC_BIOIMPEDANCE_COMPLETE,
+        PC_SET_VERBOSITY,
+        PC_READY,
+        PC_CHECK_ATMO_CAL,
+        PC_MUX_HOLD_HECTO_PASCALS
+    }
+}
