@@ -14,8 +14,19 @@ dotnet build ObleTix.sln
 # Mono keeps the Windows registry in files: the stand-in holds two serial ports.
 export MONO_REGISTRY_PATH="$PWD/stubs/registry"
 
+if [ "$mode" = tester ]; then
+  exec mono 002_ObleTixTester/bin/Debug/net48/ObleTixTester.exe
+fi
+
+# The Arduino's stand-in on /dev/ttyUSB0, and the modem lines that Mono sets when it opens it.
+gcc -shared -fPIC -o stubs/modemlines.so stubs/modemlines.c -ldl
+python3 stubs/arduino_nano.py /dev/ttyUSB0 &
+nano=$!
+trap 'kill $nano 2>/dev/null || true' EXIT
+for _ in $(seq 50); do [ -e /dev/ttyUSB0 ] && break; sleep 0.1; done
+preload="$PWD/stubs/modemlines.so"
+
 case "$mode" in
-  test) dotnet test ObleTix.sln --no-build ;;
-  tester) exec mono 002_ObleTixTester/bin/Debug/net48/ObleTixTester.exe ;;
+  test) LD_PRELOAD="$preload" dotnet test ObleTix.sln --no-build ;;
   *) echo "unknown mode: $mode (test or tester)" >&2; exit 2 ;;
 esac
