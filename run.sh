@@ -2,6 +2,7 @@
 # Builds the solution and runs it under Mono on the stand-ins in stubs/.
 #   bash run.sh                runs the tests (mode test, the default)
 #   bash run.sh tester         starts ObleTixTester
+#   bash run.sh example [CSV]  starts the example program on /dev/ttyUSB0
 set -euo pipefail
 cd "$(dirname "$0")"
 mode="${1:-test}"
@@ -28,5 +29,6 @@ preload="$PWD/stubs/modemlines.so"
 
 case "$mode" in
   test) LD_PRELOAD="$preload" dotnet test ObleTix.sln --no-build ;;
-  *) echo "unknown mode: $mode (test or tester)" >&2; exit 2 ;;
+  example) LD_PRELOAD="$preload" mono examples/ObleTixExample/bin/Debug/net48/ObleTixExample.exe /dev/ttyUSB0 ${2:+"$2"} ;;
+  *) echo "unknown mode: $mode (test, tester or example [CSV])" >&2; exit 2 ;;
 esac
