@@ -346,8 +346,15 @@ namespace ObleTix.ArduinoComm
 
                     // Rewrites the whole CSV from the in-memory buffer on every idle pass, so the
                     // file always holds every row since the thread started and the buffer grows
-                    // without bound.
-                    File.WriteAllText(@"D:\probPressures.csv", stringAppend.ToString());
+                    // without bound. A failed write, such as a missing drive or a locked file, is
+                    // skipped and the next idle pass tries again.
+                    try
+                    {
+                        File.WriteAllText(@"D:\probPressures.csv", stringAppend.ToString());
+                    }
+                    catch (Exception)
+                    {
+                    }
                     Thread.Sleep(50);
                 }
             }

@@ -25,14 +25,16 @@ namespace ObleTix.Data
             if (recipe == null ||
                 recipe.ElectrodePairsList == null ||
                 recipe.PressuresHpaList == null ||
+                recipe.FrequencyHzList == null ||
+                recipe.ElectrodePairsList.Count == 0 ||
+                recipe.FrequencyHzList.Count == 0 ||
                 currentPressureIdx >= recipe.PressuresHpaList.Count)
                 return null;
             // 50 ms delay only on the first electrode at the first frequency of each pressure
             // step.
             int propDelayInSettings = (currentFrequencyIdx == 0 && currentElectrodeIdx == 0) ? 50 : 0;
 
-            // FrequencyHzList is not null-checked above, so a null or empty list throws here; hold
-            // time covers 100 periods, e.g. 2000 us at 50 kHz.
+            // Hold time covers 100 periods, e.g. 2000 us at 50 kHz.
             MuxHoldSettings nextMux = new MuxHoldSettings(recipe.ElectrodePairsList[currentElectrodeIdx],
              (int)SamplingParameters.holdTimeRequired_us(recipe.FrequencyHzList[currentFrequencyIdx], 100),
                     propDelayInSettings, recipe.PressuresHpaList[currentPressureIdx]);

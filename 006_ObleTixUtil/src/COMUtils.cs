@@ -28,9 +28,8 @@ namespace ObleTix.Util
 
                 foreach (string subKeyName1 in sub1.GetSubKeyNames())
                 {
-                    // Any exception here, such as a missing HardwareID or a key that can't be
-                    // opened, silently drops every remaining instance under that device. Other
-                    // devices are still scanned.
+                    // Any exception here, such as a key that can't be opened, silently drops every
+                    // remaining instance under that device. Other devices are still scanned.
                     try
                     {
                         RegistryKey sub2 = sub1.OpenSubKey(subKeyName1);
@@ -41,7 +40,9 @@ namespace ObleTix.Util
 
                             RegistryKey sub4 = sub3.OpenSubKey("Device Parameters");
 
-                            if (sub4 == null)
+                            // An instance without a HardwareID is skipped like one without
+                            // parameters.
+                            if (sub4 == null || sub3.GetValue("HardwareID") == null)
                             {
                                 continue;    
                             }

@@ -17,10 +17,11 @@ namespace ObleTix.Util
         //Sample Time = (10^6/(F/P))
         public int getSampleTimeInMicroSecs(int freqInHz,int periodCount)
         {
-            // Integer division truncates, so F=1000, P=10 gives 100 and then 10000 µs. A frequency
-            // below the period count, or a period count of zero, leads to a divide by zero.
-            int mula = freqInHz / periodCount;
-            return 1000000 / mula;
+            // Multiplying before dividing truncates only once, to whole microseconds, so F=1000,
+            // P=10 gives 10000 µs and F=1500, P=1000 gives 666666 µs. A frequency of zero leads
+            // to a divide by zero.
+            long mula = 1000000L * periodCount;
+            return (int)(mula / freqInHz);
         }
     }
 }

@@ -81,8 +81,9 @@ namespace ObleTix.Tests
             Assert.Equal(10000, SamplingParameters.sampleIntervalRequired_ns(1000, 100));
             Formulae formulae = new Formulae();
             Assert.Equal(10000, formulae.getSampleTimeInMicroSecs(1000, 10));
-            Assert.Throws<DivideByZeroException>(() => formulae.getSampleTimeInMicroSecs(5, 10));
-            Assert.Throws<DivideByZeroException>(() => formulae.getSampleTimeInMicroSecs(1000, 0));
+            Assert.Equal(2000000, formulae.getSampleTimeInMicroSecs(5, 10));
+            Assert.Equal(666666, formulae.getSampleTimeInMicroSecs(1500, 1000));
+            Assert.Throws<DivideByZeroException>(() => formulae.getSampleTimeInMicroSecs(0, 10));
             Assert.Throws<DivideByZeroException>(() => SamplingParameters.sampleIntervalRequired_ns(1000, 0));
         }
 

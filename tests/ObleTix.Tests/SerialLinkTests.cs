@@ -74,6 +74,29 @@ namespace ObleTix.Tests
         }
 
         [Fact]
+        public void UnwritableCsvLeavesTheLinkRunning()
+        {
+            IArduinoDeviceInterface device = Connect();
+            // A folder in the CSV file's place makes each idle pass's write fail.
+            const string csv = @"D:\probPressures.csv";
+            Assert.True(SpinWait.SpinUntil(() =>
+            {
+                try { File.Delete(csv); Directory.CreateDirectory(csv); return true; }
+                catch (IOException) { return false; }
+            }, 5000));
+            try
+            {
+                Thread.Sleep(200);
+                string line = SendAndWait(device, PCMessage.PCReady());
+                Assert.Equal(MessageType.ARDUINO_NOTIFY_READY, ArduinoMessage.Parse(line).Type);
+            }
+            finally
+            {
+                Directory.Delete(csv);
+            }
+        }
+
+        [Fact]
         public void MissingPortStaysNotConnected()
         {
             var device = new ArduinoNanoDeviceInterface("/dev/ttyUSB9", ArduinoNanoDeviceInterface.DEFAULT_BAUD_RATE);
