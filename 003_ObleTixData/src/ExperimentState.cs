@@ -23,10 +23,9 @@ namespace ObleTix.Data
         /// </summary>
         public MuxHoldSettings getNextMuxHoldSetting() {
             if (recipe == null ||
-                recipe.ElectrodePairsList == null ||
+                !recipe.hasElectrodePairs() ||
                 recipe.PressuresHpaList == null ||
                 recipe.FrequencyHzList == null ||
-                recipe.ElectrodePairsList.Count == 0 ||
                 recipe.FrequencyHzList.Count == 0 ||
                 currentPressureIdx >= recipe.PressuresHpaList.Count)
                 return null;
