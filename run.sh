@@ -16,7 +16,7 @@ dotnet build ObleTix.sln
 export MONO_REGISTRY_PATH="$PWD/stubs/registry"
 
 if [ "$mode" = tester ]; then
-  exec mono 002_ObleTixTester/bin/Debug/net48/ObleTixTester.exe
+  exec mono ObleTixTester/bin/Debug/net48/ObleTixTester.exe
 fi
 
 # The Arduino's stand-in on /dev/ttyUSB0, and the modem lines that Mono sets when it opens it.
