@@ -20,37 +20,37 @@ namespace ObleTix.Util
 
             // The walk goes Enum, then bus, then device, then instance. Port details sit in each
             // instance's "Device Parameters" subkey.
-            RegistryKey serialComm = localMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum");
+            RegistryKey enumKey = localMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum");
 
-            foreach (string subKeyName in serialComm.GetSubKeyNames())
+            foreach (string busName in enumKey.GetSubKeyNames())
             {
-                RegistryKey sub1 = serialComm.OpenSubKey(subKeyName);
+                RegistryKey busKey = enumKey.OpenSubKey(busName);
 
-                foreach (string subKeyName1 in sub1.GetSubKeyNames())
+                foreach (string deviceName in busKey.GetSubKeyNames())
                 {
                     // Any exception here, such as a key that can't be opened, silently drops every
                     // remaining instance under that device. Other devices are still scanned.
                     try
                     {
-                        RegistryKey sub2 = sub1.OpenSubKey(subKeyName1);
+                        RegistryKey deviceKey = busKey.OpenSubKey(deviceName);
 
-                        foreach (string subKeyName2 in sub2.GetSubKeyNames())
+                        foreach (string instanceName in deviceKey.GetSubKeyNames())
                         {
-                            RegistryKey sub3 = sub2.OpenSubKey(subKeyName2);
+                            RegistryKey instanceKey = deviceKey.OpenSubKey(instanceName);
 
-                            RegistryKey sub4 = sub3.OpenSubKey("Device Parameters");
+                            RegistryKey deviceParameters = instanceKey.OpenSubKey("Device Parameters");
 
                             // An instance without a HardwareID is skipped like one without
                             // parameters.
-                            if (sub4 == null || sub3.GetValue("HardwareID") == null)
+                            if (deviceParameters == null || instanceKey.GetValue("HardwareID") == null)
                             {
                                 continue;    
                             }
 
-                            string portName = (string)sub4.GetValue("PortName");
+                            string portName = (string)deviceParameters.GetValue("PortName");
 
                             // Only the first entry of the multi-string HardwareID is kept.
-                            string hardwareID =((string[])sub3.GetValue("HardwareID"))[0];
+                            string hardwareID =((string[])instanceKey.GetValue("HardwareID"))[0];
 
                             // Instances whose PortName is missing or doesn't start with "COM" are
                             // ignored.
@@ -59,7 +59,7 @@ namespace ObleTix.Util
                                 COMPort port = new COMPort();
                                 port.PortName = portName;
                                 port.HardwareID = hardwareID;
-                                port.FriendlyName = (string)sub3.GetValue("FriendlyName");
+                                port.FriendlyName = (string)instanceKey.GetValue("FriendlyName");
 
                                 comPorts.Add(port);
                             }
