@@ -164,11 +164,11 @@ namespace ObleTix.ArduinoComm
         {
             port.ErrorReceived += port_ErrorReceived;
 
-            StringBuilder stringAppend = new StringBuilder();
-            string stringRead = string.Empty;
-            string pressure_value = string.Empty;
+            StringBuilder csv_rows = new StringBuilder();
+            string current_probe_pressure = string.Empty;
+            string later_probe_pressure = string.Empty;
             string current_pressure_value = string.Empty;
-            string private_Special_Sign = string.Empty;
+            string later_prop_pressure = string.Empty;
             while (true)
             {
                 if (closeThread)
@@ -232,23 +232,23 @@ namespace ObleTix.ArduinoComm
                                 // Keeps only the digits, so "currentprobepressure: 12.5" becomes
                                 // "125". The value is held for the next CSV row and is not written
                                 // on its own.
-                                stringRead = string.Empty;
+                                current_probe_pressure = string.Empty;
                                 for (int i = 0; i < line.Length; i++)
                                 {
-                                    if (char.IsDigit(line[i])) stringRead += line[i];
+                                    if (char.IsDigit(line[i])) current_probe_pressure += line[i];
                                 }
                             }
                             else if (line.StartsWith("laterprobepressure:"))
                             {
-                                pressure_value = string.Empty;
+                                later_probe_pressure = string.Empty;
                                 current_pressure_value = string.Empty;
-                                // pressure_value is kept for the CSV row, while
+                                // later_probe_pressure is kept for the CSV row, while
                                 // current_pressure_value is appended to the text log.
                                 for (int i = 0; i < line.Length; i++)
                                 {
                                     if (char.IsDigit(line[i]))
                                     {
-                                        pressure_value += line[i];
+                                        later_probe_pressure += line[i];
                                         current_pressure_value += line[i];
                                     }
                                 }
@@ -298,16 +298,15 @@ namespace ObleTix.ArduinoComm
                             else if (line.StartsWith("laterproppressure:"))
                             {
                                 // Unlike the other readings, this one keeps the decimal point.
-                                private_Special_Sign = string.Empty;
+                                later_prop_pressure = string.Empty;
                                 for (int i = 0; i < line.Length; i++)
                                 {
-                                    if (char.IsDigit(line[i]) ||line[i]=='.') private_Special_Sign += line[i];
+                                    if (char.IsDigit(line[i]) ||line[i]=='.') later_prop_pressure += line[i];
                                 }
                                 // Builds one CSV row from the latest current and later probe
                                 // values plus this reading. For example "12, 34, 5.6," followed by
                                 // a newline.
-                                string private_Special_Sign_show = string.Format("{0}, {1}, {2},{3}", stringRead, pressure_value, private_Special_Sign, Environment.NewLine);
-                                stringAppend.Append(private_Special_Sign_show);
+                                csv_rows.Append(string.Format("{0}, {1}, {2},{3}", current_probe_pressure, later_probe_pressure, later_prop_pressure, Environment.NewLine));
                             }
 
                             else
@@ -350,7 +349,7 @@ namespace ObleTix.ArduinoComm
                     // skipped and the next idle pass tries again.
                     try
                     {
-                        File.WriteAllText(@"D:\probPressures.csv", stringAppend.ToString());
+                        File.WriteAllText(@"D:\probPressures.csv", csv_rows.ToString());
                     }
                     catch (Exception)
                     {
