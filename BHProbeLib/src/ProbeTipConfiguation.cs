@@ -41,9 +41,7 @@ namespace BHProbeLib
             pairs.Add(new ElectrodePair(14, 14));
             pairs.Add(new ElectrodePair(15, 15));
 
-            ProbeTipConfiguation triple = new ProbeTipConfiguation(pairs);
-            
-            return triple;
+            return new ProbeTipConfiguation(pairs);
         }
 
         public static ProbeTipConfiguation helicalConfiguration()
@@ -61,9 +59,7 @@ namespace BHProbeLib
             pairs.Add(new ElectrodePair(15, 8));
             pairs.Add(new ElectrodePair(14, 9));
 
-            ProbeTipConfiguation triple = new ProbeTipConfiguation(pairs);
-
-            return triple;
+            return new ProbeTipConfiguation(pairs);
         }
     }
 }
