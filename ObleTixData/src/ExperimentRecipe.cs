@@ -21,10 +21,10 @@ namespace ObleTix.Data
             // Pressure 5 to 45 kPa, off time 0 to 6000 ms, on time above 0 up to 6000 ms, and 0 to
             // 6 cycles, matching the BH_CONSTANTS limits.
             return preConditioningConfiguration != null &&
-                preConditioningConfiguration.Pressure_kPa >= 5 && preConditioningConfiguration.Pressure_kPa <= 45 &&
-                preConditioningConfiguration.TimeOff_ms >= 0 && preConditioningConfiguration.TimeOff_ms <= 6000 &&
-                preConditioningConfiguration.TimeOn_ms > 0 && preConditioningConfiguration.TimeOn_ms <= 6000 &&
-                preConditioningConfiguration.CycleCount >= 0 && preConditioningConfiguration.CycleCount <= 6;
+                preConditioningConfiguration.Pressure_kPa >= BH_CONSTANTS.MIN_PRESSURE && preConditioningConfiguration.Pressure_kPa <= BH_CONSTANTS.MAX_PRESSURE &&
+                preConditioningConfiguration.TimeOff_ms >= BH_CONSTANTS.MIN_PRECON_HOLD_TIME && preConditioningConfiguration.TimeOff_ms <= BH_CONSTANTS.MAX_PRECON_HOLD_TIME &&
+                preConditioningConfiguration.TimeOn_ms > BH_CONSTANTS.MIN_PRECON_HOLD_TIME && preConditioningConfiguration.TimeOn_ms <= BH_CONSTANTS.MAX_PRECON_HOLD_TIME &&
+                preConditioningConfiguration.CycleCount >= BH_CONSTANTS.MIN_PRECON_CYCLE_COUNT && preConditioningConfiguration.CycleCount <= BH_CONSTANTS.MAX_PRECON_CYCLE_COUNT;
         }
         /// <summary>
         /// Both bioimpedance lists must be non-empty and preconditioning valid.
