@@ -94,11 +94,11 @@ namespace ObleTix.Device
                 OscilloscopeStatus = DeviceStatus.READY;
 
 
-                short x;
+                short variantNumber;
                 string[] IdStrings = { "Driver Version    ", "USB Version       ", "Hardware Version  ", "Variant Info      ", "Serial            ", "Cal Date          ", "Kernel Ver        " };      
                 StringBuilder description = new StringBuilder (80);
                 short stringLength;
-                for (int i = 0; i < 7; i++)
+                for (int i = 0; i < IdStrings.Length; i++)
                 {
                     // The shared builder is overwritten each pass; 80 matches its capacity. Index
                     // i follows IdStrings order.
@@ -108,7 +108,7 @@ namespace ObleTix.Device
                         // Keeps the first four characters. Convert.ToInt16 throws if they are not
                         // numeric.
                         description.Length = 4;                   
-                        x = Convert.ToInt16(description.ToString());                    
+                        variantNumber = Convert.ToInt16(description.ToString());                    
                     
                     }
                     
