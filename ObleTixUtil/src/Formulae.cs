@@ -20,8 +20,7 @@ namespace ObleTix.Util
             // Multiplying before dividing truncates only once, to whole microseconds, so F=1000,
             // P=10 gives 10000 µs and F=1500, P=1000 gives 666666 µs. A frequency of zero leads
             // to a divide by zero.
-            long mula = 1000000L * periodCount;
-            return (int)(mula / freqInHz);
+            return (int)(1000000L * periodCount / freqInHz);
         }
     }
 }
